@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Scrolls leftwards and jumps back to startPositionX once past resetPositionX, so two copies
-/// spaced 35.6 units apart tile seamlessly.
+/// Scrolls leftwards and, once past resetPositionX, jumps back to startPositionX less the overshoot,
+/// so two copies spaced 17.8 units apart (half the jump) tile seamlessly.
 /// </summary>
 public class BackgroundScroller : MonoBehaviour
 {
@@ -18,8 +18,8 @@ public class BackgroundScroller : MonoBehaviour
         // Check if the background has moved completely off-screen
         if (transform.position.x <= resetPositionX)
         {
-            // Reset the background to start at the right side
-            transform.position = new Vector3(startPositionX, transform.position.y, transform.position.z);
+            // Reset the background to start at the right side, keeping the overshoot
+            transform.position += Vector3.right * (startPositionX - resetPositionX);
         }
     }
 }

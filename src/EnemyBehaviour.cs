@@ -197,13 +197,17 @@ public class EnemyBehaviour : MonoBehaviour
                 verticalMoveDirection = Random.value > 0.5f ? 1f : -1f; // Randomize initial direction
             }
 
-            // Reverse direction if hitting top or bottom boundaries
+            // Head away from the top or bottom boundary, back into the band if outside it
             float newVerticalPosition = transform.position.y + verticalMoveDirection * baseSpeed * Time.fixedDeltaTime;
             // The range is centred on y = 0: with range 4 the bomber sweeps between -2 and 2,
             // whatever its spawn height.
-            if (newVerticalPosition > redBomberVerticalRange / 2 || newVerticalPosition < -redBomberVerticalRange / 2)
+            if (newVerticalPosition > redBomberVerticalRange / 2)
             {
-                verticalMoveDirection *= -1f;
+                verticalMoveDirection = -1f;
+            }
+            else if (newVerticalPosition < -redBomberVerticalRange / 2)
+            {
+                verticalMoveDirection = 1f;
             }
 
             // Move vertically

@@ -28,7 +28,7 @@ public class UIManager : MonoBehaviour
     private void Start()
     {
         playerController = FindFirstObjectByType<PlayerController>();
-        playerHealth = playerController.GetComponent<Health>();
+        playerHealth = playerController != null ? playerController.GetComponent<Health>() : null;
         // ScoreManager sets Instance in its Awake, which runs before this Start.
         scoreManager = ScoreManager.Instance;
         gameOverManager = FindFirstObjectByType<GameOverManager>();

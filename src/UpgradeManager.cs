@@ -96,8 +96,8 @@ public class UpgradeManager : MonoBehaviour
 
     private void UpdateWingmen(bool hasWingmen)
     {
-        // Determine the number of wingmen required based on level
-        int requiredWingmen = currentLevel >= 5 ? 2 : (currentLevel >= 4 ? 1 : 0);
+        // Determine the number of wingmen required: none without the level's flag, two from level 5
+        int requiredWingmen = !hasWingmen ? 0 : (currentLevel >= 5 ? 2 : 1);
 
         // Spawn wingmen if the count is less than required
         while (wingmen.Count < requiredWingmen)

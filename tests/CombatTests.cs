@@ -151,6 +151,11 @@ public class CombatTests : GameTest
         Assert.InRange(bomber.position.y, -2.1f, 2.1f);
         Assert.Equal(3, System.Math.Abs(bomber.GetComponent<Rigidbody2D>().linearVelocity.y));
         Assert.Equal(2, All<Bullet>().Length);
+
+        // Stopping above the band, it heads down into it instead of turning on the spot.
+        Transform high = Scene.Build((RedBomber, new Vector2(4, 3))).enemies[0].transform;
+        Engine.Run(0.5f);
+        Assert.InRange(high.position.y, -2.1f, 2f);
     }
 
     [Fact]

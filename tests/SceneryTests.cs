@@ -43,9 +43,10 @@ public class SceneryTests : GameTest
         Engine.Run(1);
         Assert.Equal(-2, background.position.x, 3);
 
+        // The step overshoots the reset line by 0.02; the jump keeps it, so the copies stay 17.8 apart.
         background.position = new Vector3(-17.78f, 0, 10);
         Engine.Step();
-        Assert.Equal(17.8f, background.position.x);
+        Assert.Equal(17.78f, background.position.x, 3);
     }
 
     [Fact]
