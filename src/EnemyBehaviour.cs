@@ -128,15 +128,15 @@ public class EnemyBehaviour : MonoBehaviour
     {
         if (playerTransform != null)
         {
-            float distanceBehindPlayer = transform.position.x - playerTransform.position.x;
+            float distanceAheadOfPlayer = transform.position.x - playerTransform.position.x;
 
             // Chasing starts when the enemy is within 5 units ahead or up to 2 behind, and stays
             // on after passing out of that band until it falls behind the give-up line.
-            if (distanceBehindPlayer > chaseGiveUpDistance && distanceBehindPlayer < chaseTriggerDistance)
+            if (distanceAheadOfPlayer > chaseGiveUpDistance && distanceAheadOfPlayer < chaseTriggerDistance)
             {
                 isChasing = true; // Start chasing
             }
-            else if (distanceBehindPlayer <= chaseGiveUpDistance)
+            else if (distanceAheadOfPlayer <= chaseGiveUpDistance)
             {
                 isChasing = false; // Give up chasing
             }
