@@ -14,7 +14,7 @@ public class CoreItem : MonoBehaviour
     // Red Core Settings
     [Header("Red Core Settings")]
     [SerializeField] private float durationInSeconds = 10f; // How long fire rate and speed boost last
-    [SerializeField] private float fireRateMultiplier = 1.5f; // Speed boost multiplier
+    [SerializeField] private float fireRateMultiplier = 1.5f; // Fire rate boost multiplier
     [SerializeField] private float moveSpeedMultiplier = 1.2f; // Move speed boost multiplier
 
     // Green Core Settings
